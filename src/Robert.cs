@@ -26,7 +26,8 @@ public class Robert : MonoBehaviour
     IEnumerator play()
     {
         animator.Play("robert");
-        // The first check can still see the previous state, as Play takes effect next frame.
+        // Waits one frame so the check sees the robert state, as Play takes effect next frame.
+        yield return null;
         while(animator.GetCurrentAnimatorStateInfo(0).normalizedTime <= 1)
         {
             yield return null;
