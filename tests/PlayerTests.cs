@@ -217,7 +217,7 @@ public class PlayerTests
         Assert.Equal(0f, At.y, 0.1f);
     }
 
-    static void ClearRoomAndLeave()
+    internal static void ClearRoomAndLeave()
     {
         foreach (var enemy in Enemies) { enemy.StartHit(); enemy.StartHit(); }
         World.Run(70);
