@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,8 +7,6 @@ using Xunit;
 
 public class OdinTests
 {
-    static GameObject Player => GameObject.FindGameObjectWithTag("Player");
-    static MovementController Movement => Player.GetComponent<MovementController>();
     static GameObject Attack => GameObject.FindGameObjectWithTag("OdinAttackSide");
     static string Timer => World.Find("TimerText").GetComponent<TextMeshProUGUI>().text;
     static AudioManager Audio => AudioManager.instance;
@@ -18,7 +15,7 @@ public class OdinTests
     {
         World.Load("Game");
         World.Run(2);
-        Movement.hitbox.enabled = false;
+        World.Movement.hitbox.enabled = false;
     }
 
     static int RunUntil(System.Func<bool> done, int most)
@@ -61,7 +58,7 @@ public class OdinTests
         }
         Assert.Equal(3, taunts.Distinct().Count());
 
-        Movement.dying = true;
+        World.Movement.dying = true;
         World.Run(1);
         var held = Timer;
         World.Run(60);
@@ -99,11 +96,11 @@ public class OdinTests
         int frames = RunUntil(() => all.Any(c => c.enabled), blast + 10);
         Assert.InRange(frames, blast - 3, blast + 3);
         var hit = all.First(c => c.enabled);
-        Player.transform.position = hit.transform.position;
+        World.Player.transform.position = hit.transform.position;
         var live = new HashSet<Collider2D>(all.Where(c => c.enabled));
         World.Run(30);
-        Assert.Equal(1, Movement.health);
-        Assert.NotEqual(hit.transform.position, Player.transform.position);
+        Assert.Equal(1, World.Movement.health);
+        Assert.NotEqual(hit.transform.position, World.Player.transform.position);
 
         RunUntil(() => { live.UnionWith(all.Where(c => c.enabled)); return attack == null; }, 900);
         Assert.Equal(colliders, live.Count);
@@ -121,11 +118,11 @@ public class OdinTests
         var attack = Object.Instantiate(World.Get<GameObject[]>(GameObject.FindGameObjectWithTag("Level").GetComponent<levelManager>(), "OdinAttacks")
             .Single(p => p.name == "OdinAttackCross"));
         Transform one = World.Find("BeamOnePosition").transform, two = World.Find("BeamTwoPosition").transform;
-        Player.transform.position = new Vector3(3, 2);
+        World.Player.transform.position = new Vector3(3, 2);
         World.Run(100);
         Assert.Equal((3f, 2f), (one.position.x, two.position.y));
         World.Run(280);
-        Player.transform.position = new Vector3(-4, -3);
+        World.Player.transform.position = new Vector3(-4, -3);
         World.Run(20);
         Assert.Equal((3f, 2f), (one.position.x, two.position.y));
         Assert.Equal((0f, 0f), (one.position.y, two.position.x));
@@ -140,7 +137,7 @@ public class OdinTests
         var odinAnimator = odin.GetComponent<Animator>();
         for (int round = 1; round <= 2; round++)
         {
-            Movement.hitbox.enabled = false;
+            World.Movement.hitbox.enabled = false;
             RunUntil(() => !odin.activeSelf, 300);
             var seen = new List<GameObject>();
             RunUntil(() =>
@@ -155,11 +152,11 @@ public class OdinTests
             World.Run(1);
             Assert.Equal("OdinStagger", odinAnimator.state);
 
-            Player.transform.position = new Vector3(4, 0);
-            Movement.hitbox.enabled = true;
+            World.Player.transform.position = new Vector3(4, 0);
+            World.Movement.hitbox.enabled = true;
             World.Run(1, "RightArrow", "DashAttack");
             World.Run(20);
-            Movement.hitbox.enabled = false;
+            World.Movement.hitbox.enabled = false;
             Assert.Equal(2 - round, manager.odinHealth);
             Assert.InRange(RunUntil(() => odinAnimator.state == "OdinAttack", 300), 210, 225);
         }
@@ -167,7 +164,7 @@ public class OdinTests
         RunUntil(() => !Audio.IsPlaying("Boss"), 200);
         Assert.True(sprite.color.a <= 0);
         Assert.True(odin.activeSelf);
-        Player.transform.position = new Vector3(-8, 0);
+        World.Player.transform.position = new Vector3(-8, 0);
         World.Run(300, "RightArrow");
     }
 
@@ -203,11 +200,11 @@ public class OdinTests
         PlayerTests.ClearRoomAndLeave();
         BeatTheFinalLevel();
         World.Run(400, "DownArrow", "LeftArrow");
-        Assert.Equal((-15f, -1.5f), (Player.transform.position.x, Player.transform.position.y));
-        Assert.Equal(2, Movement.health);
+        Assert.Equal((-15f, -1.5f), (World.Player.transform.position.x, World.Player.transform.position.y));
+        Assert.Equal(2, World.Movement.health);
         Assert.Equal("OdinStagger", World.Get<Animator>(World.Find<FinalManager>(), "odinAnimator").state);
 
-        Player.transform.position = new Vector3(2, 2);
+        World.Player.transform.position = new Vector3(2, 2);
         World.Run(10, "RightArrow");
         Assert.Equal("Game", Host.Scene);
         World.Run(30);

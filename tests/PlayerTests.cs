@@ -7,10 +7,8 @@ using Xunit;
 
 public class PlayerTests
 {
-    static GameObject Player => GameObject.FindGameObjectWithTag("Player");
-    static MovementController Movement => Player.GetComponent<MovementController>();
-    static Vector3 At => Player.transform.position;
-    static string Animation => Player.GetComponent<Animator>().state;
+    static Vector3 At => World.Player.transform.position;
+    static string Animation => World.Player.GetComponent<Animator>().state;
     static enemyController[] Enemies => Host.Live<enemyController>().ToArray();
     static string Heart(string name) => World.Find(name).GetComponent<Image>().sprite.name;
 
@@ -30,13 +28,13 @@ public class PlayerTests
         World.Run(31, "RightArrow", "UpArrow");
         Assert.Equal(start.x + 5 * 0.7f * 0.5f, At.x, 0.1f);
         Assert.Equal(start.y + 5 * 0.7f * 0.5f, At.y, 0.1f);
-        Assert.Equal(1f, Player.transform.localScale.x);
+        Assert.Equal(1f, World.Player.transform.localScale.x);
         Assert.Equal("RunSide", Animation);
         Assert.True(AudioManager.instance.IsPlaying("Run"));
 
         World.Run(31, "LeftArrow");
         Assert.Equal(start.x + 1.75f - 2.5f, At.x, 0.1f);
-        Assert.Equal(-1f, Player.transform.localScale.x);
+        Assert.Equal(-1f, World.Player.transform.localScale.x);
         World.Run(3);
         Assert.Equal("IdleSide", Animation);
         Assert.False(AudioManager.instance.IsPlaying("Run"));
@@ -75,7 +73,7 @@ public class PlayerTests
         Place(enemy, 0, 0);
         var (x, y) = Directions[enemy.gameObject.GetComponentInChildren<AttackSideDeterminer>().direction];
         if (!matching) (x, y) = (-x, -y);
-        Place(Player.transform, -2 * x, -2 * y);
+        Place(World.Player.transform, -2 * x, -2 * y);
         var keys = new[] { x > 0 ? "RightArrow" : x < 0 ? "LeftArrow" : null, y > 0 ? "UpArrow" : y < 0 ? "DownArrow" : null, "DashAttack" };
         World.Run(1, keys.Where(k => k != null).ToArray());
     }
@@ -88,7 +86,7 @@ public class PlayerTests
         DashAttack(enemy, matching: false);
         World.Run(18);
         Assert.Equal(2f, World.Get<float>(enemy, "health"));
-        Assert.Equal(2, Movement.health);
+        Assert.Equal(2, World.Movement.health);
         World.Run(15);
 
         DashAttack(enemy, matching: true);
@@ -98,7 +96,7 @@ public class PlayerTests
         Assert.Equal(2f, World.Find<CinemachineBasicMultiChannelPerlin>().m_AmplitudeGain);
         World.Run(40);
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(2, Movement.health);
+        Assert.Equal(2, World.Movement.health);
 
         DashAttack(enemy, matching: true);
         World.Run(10);
@@ -120,13 +118,13 @@ public class PlayerTests
 
         Place(Enemies[1], 9, -4);
         Place(enemy, 0, 0);
-        Place(Player.transform, -3, 3);
+        Place(World.Player.transform, -3, 3);
         World.Run(10);
         Assert.Equal("enemyRun", enemy.GetComponent<Animator>().state);
         Assert.True(enemy.transform.position.x < 0 && enemy.transform.position.y > 0);
 
         Place(enemy, 0, 0);
-        Place(Player.transform, 0, 1.2f);
+        Place(World.Player.transform, 0, 1.2f);
         var up = World.Get<BoxCollider2D>(enemy, "upHitBox");
         for (int i = 0; i < 3 && !World.Get<bool>(enemy, "attacking"); i++) World.Run(1);
         Assert.True(World.Get<bool>(enemy, "attacking"));
@@ -175,22 +173,22 @@ public class PlayerTests
         Assert.True(AudioManager.instance.IsPlaying("LokiHit"));
         World.Run(20);
         Assert.True(At.x < -8);
-        Assert.Equal(1, Movement.health);
+        Assert.Equal(1, World.Movement.health);
         Assert.Equal(("HeartFull", "HeartEmpty"), (Heart("HeartOne"), Heart("HeartTwo")));
-        Assert.False(Movement.hitbox.enabled);
+        Assert.False(World.Movement.hitbox.enabled);
         World.Run(60);
-        Assert.True(Movement.hitbox.enabled);
+        Assert.True(World.Movement.hitbox.enabled);
 
         Place(enemy, At.x + 0.8f, At.y);
         World.Run(20);
-        Assert.True(Movement.dying);
+        Assert.True(World.Movement.dying);
         Assert.Equal("LokiDeath", Animation);
         Assert.Equal(("HeartEmpty", "HeartEmpty"), (Heart("HeartOne"), Heart("HeartTwo")));
         World.Run(70);
         Assert.NotNull(World.Find("Ghost(Clone)"));
         World.Run(155);
         Assert.True(room == null);
-        Assert.Equal(2, Movement.health);
+        Assert.Equal(2, World.Movement.health);
         Assert.Equal(World.Find("SpawnPoint").transform.position, At);
         Assert.Equal(2, Enemies.Length);
         World.Run(1);
@@ -206,14 +204,14 @@ public class PlayerTests
         Assert.Equal("FallSide", Animation);
         World.Run(30);
         Assert.True(room == null);
-        Assert.Equal(2, Movement.health);
+        Assert.Equal(2, World.Movement.health);
         Assert.Equal(-8f, At.x);
         Assert.Equal(0f, At.y, 0.1f);
 
         World.Run(70, "UpArrow");
-        Assert.Equal("PlayerBack", Player.GetComponent<SpriteRenderer>().sortingLayerName);
+        Assert.Equal("PlayerBack", World.Player.GetComponent<SpriteRenderer>().sortingLayerName);
         World.Run(120);
-        Assert.Equal("PlayerFront", Player.GetComponent<SpriteRenderer>().sortingLayerName);
+        Assert.Equal("PlayerFront", World.Player.GetComponent<SpriteRenderer>().sortingLayerName);
         Assert.Equal(0f, At.y, 0.1f);
     }
 
@@ -230,7 +228,7 @@ public class PlayerTests
         StartRoom();
         World.Run(240, "RightArrow");
         Assert.Equal("RoomOne(Clone)", GameObject.FindGameObjectWithTag("Level").name);
-        Place(Player.transform, -8, 0);
+        Place(World.Player.transform, -8, 0);
         ClearRoomAndLeave();
         var room = GameObject.FindGameObjectWithTag("Level").GetComponent<levelManager>();
         Assert.Equal("RoomTwo(Clone)", room.name);

@@ -12,6 +12,8 @@ using Xunit;
 static class World
 {
     public static StringWriter Log;
+    public static GameObject Player => GameObject.FindGameObjectWithTag("Player");
+    public static MovementController Movement => Player.GetComponent<MovementController>();
 
     public static void Load(string scene, int seed = 0)
     {
