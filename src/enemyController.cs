@@ -265,6 +265,12 @@ public class enemyController : MonoBehaviour
     public void StartHit()
     {
         StopAllCoroutines();
+        sideHitBox.enabled = false;
+        upHitBox.enabled = false;
+        downHitBox.enabled = false;
+        attackSide = false;
+        attackUp = false;
+        attackDown = false;
         StartCoroutine(Hit());
     }
 }

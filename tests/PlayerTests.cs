@@ -138,6 +138,14 @@ public class PlayerTests
         int rest = 0;
         for (; World.Get<bool>(enemy, "attacking") && rest < 60; rest++) World.Run(1);
         Assert.InRange(rest, 23, 26);
+
+        var boxes = new[] { "sideHitBox", "upHitBox", "downHitBox" }.Select(b => World.Get<BoxCollider2D>(enemy, b)).ToArray();
+        for (int i = 0; i < 120 && !boxes.Any(b => b.enabled); i++) World.Run(1);
+        Assert.Contains(boxes, b => b.enabled);
+        DashAttack(enemy, matching: true);
+        for (int i = 0; i < 8 && World.Get<float>(enemy, "health") == 2; i++) World.Run(1);
+        Assert.Equal(1f, World.Get<float>(enemy, "health"));
+        Assert.All(boxes, b => Assert.False(b.enabled));
     }
 
     [Fact]
