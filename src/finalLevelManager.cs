@@ -163,6 +163,7 @@ public class finalLevelManager : MonoBehaviour
         if (odinHealth <= 0)
         {
             odinAnimator.Play("OdinAttack");
+            yield return null;
             while (odinAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime <= 1)
             {
                 yield return null;
@@ -183,6 +184,7 @@ public class finalLevelManager : MonoBehaviour
             yield break;
         }
         odinAnimator.Play("OdinAttack");
+        yield return null;
         while (odinAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime <= 1)
         {
             yield return null;

@@ -161,6 +161,8 @@ public class OdinTests
             Assert.InRange(RunUntil(() => odinAnimator.state == "OdinAttack", 300), 210, 225);
         }
         var sprite = World.Get<SpriteRenderer>(manager, "odinSprite");
+        World.Run(50);
+        Assert.Equal(("OdinAttack", 1f), (odinAnimator.state, sprite.color.a));
         RunUntil(() => !Audio.IsPlaying("Boss"), 200);
         Assert.True(sprite.color.a <= 0);
         Assert.True(odin.activeSelf);
