@@ -18,14 +18,6 @@ public class OdinTests
         World.Movement.hitbox.enabled = false;
     }
 
-    static int RunUntil(System.Func<bool> done, int most)
-    {
-        int frames = 0;
-        for (; !done() && frames < most; frames++) World.Run(1);
-        Assert.True(done(), "still waiting after " + most + " frames");
-        return frames;
-    }
-
     [Fact]
     public void TimerSpawnsAttacksWithThePortraitAndATaunt()
     {
@@ -36,12 +28,12 @@ public class OdinTests
         for (int round = 0; round < 3; round++)
         {
             var shown = new List<string>();
-            RunUntil(() => { shown.Add(Timer); return Attack != null; }, 1300);
+            World.RunUntil(() => { shown.Add(Timer); return Attack != null; }, 1300);
             Assert.All(shown, t => Assert.Matches(@"^\d+\.\d\d$", t));
             Assert.InRange(shown.Count + (round == 0 ? 0 : 62), 1195, 1205);
             Assert.Contains(Attack.name, new[] { "OdinAttackOne(Clone)", "OdinAttackWide(Clone)", "OdinAttackWideTwo(Clone)" });
 
-            RunUntil(() => art.color.a >= 1, 32);
+            World.RunUntil(() => art.color.a >= 1, 32);
             World.Run(1);
             Assert.Equal((1f, 1f, 1f), (art.color.a, World.Find("TextBox").GetComponent<Image>().color.a, text.color.a));
             Assert.Equal(1, text.text.Length);
@@ -51,7 +43,7 @@ public class OdinTests
             Assert.Equal("20.00", Timer);
             taunts.Add(text.text);
 
-            RunUntil(() => Attack == null, 900);
+            World.RunUntil(() => Attack == null, 900);
             World.Run(62);
             Assert.Equal(0f, art.color.a);
             Assert.Equal("", text.text);
@@ -93,7 +85,7 @@ public class OdinTests
         var all = Host.Live<Collider2D>().Where(c => c.transform.parent != null && (c.transform.parent == attack.transform || c.transform.parent.parent == attack.transform)).ToList();
         Assert.Equal(colliders, all.Count);
 
-        int frames = RunUntil(() => all.Any(c => c.enabled), blast + 10);
+        int frames = World.RunUntil(() => all.Any(c => c.enabled), blast + 10);
         Assert.InRange(frames, blast - 3, blast + 3);
         var hit = all.First(c => c.enabled);
         World.Player.transform.position = hit.transform.position;
@@ -102,7 +94,7 @@ public class OdinTests
         Assert.Equal(1, World.Movement.health);
         Assert.NotEqual(hit.transform.position, World.Player.transform.position);
 
-        RunUntil(() => { live.UnionWith(all.Where(c => c.enabled)); return attack == null; }, 900);
+        World.RunUntil(() => { live.UnionWith(all.Where(c => c.enabled)); return attack == null; }, 900);
         Assert.Equal(colliders, live.Count);
         Assert.Empty(Host.Errors);
     }
@@ -138,9 +130,9 @@ public class OdinTests
         for (int round = 1; round <= 2; round++)
         {
             World.Movement.hitbox.enabled = false;
-            RunUntil(() => !odin.activeSelf, 300);
+            World.RunUntil(() => !odin.activeSelf, 300);
             var seen = new List<GameObject>();
-            RunUntil(() =>
+            World.RunUntil(() =>
             {
                 var attacks = Host.live.Where(g => g.tag == "OdinAttackSide" && !seen.Contains(g)).ToList();
                 Assert.True(attacks.Count(a => a.name != "OdinSkyAttackFinal(Clone)") <= 1);
@@ -158,12 +150,12 @@ public class OdinTests
             World.Run(20);
             World.Movement.hitbox.enabled = false;
             Assert.Equal(2 - round, manager.odinHealth);
-            Assert.InRange(RunUntil(() => odinAnimator.state == "OdinAttack", 300), 210, 225);
+            Assert.InRange(World.RunUntil(() => odinAnimator.state == "OdinAttack", 300), 210, 225);
         }
         var sprite = World.Get<SpriteRenderer>(manager, "odinSprite");
         World.Run(50);
         Assert.Equal(("OdinAttack", 1f), (odinAnimator.state, sprite.color.a));
-        RunUntil(() => !Audio.IsPlaying("Boss"), 200);
+        World.RunUntil(() => !Audio.IsPlaying("Boss"), 200);
         Assert.True(sprite.color.a <= 0);
         Assert.True(odin.activeSelf);
         World.Player.transform.position = new Vector3(-8, 0);
@@ -186,7 +178,7 @@ public class OdinTests
         Assert.True(level == null);
         level = GameObject.FindGameObjectWithTag("FinalLevel");
         Assert.Equal("FinalLevel", level.GetComponent<finalLevelManager>().thisLevel.name);
-        RunUntil(() => Attack == null, 900);
+        World.RunUntil(() => Attack == null, 900);
 
         BeatTheFinalLevel();
         Assert.True(level == null);

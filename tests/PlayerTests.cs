@@ -90,7 +90,7 @@ public class PlayerTests
         World.Run(15);
 
         DashAttack(enemy, matching: true);
-        for (int i = 0; i < 8 && World.Get<float>(enemy, "health") == 2; i++) World.Run(1);
+        World.RunUntil(() => World.Get<float>(enemy, "health") != 2, 8);
         Assert.Equal(1f, World.Get<float>(enemy, "health"));
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(2f, World.Find<CinemachineBasicMultiChannelPerlin>().m_AmplitudeGain);
@@ -140,10 +140,9 @@ public class PlayerTests
         Assert.InRange(rest, 23, 26);
 
         var boxes = new[] { "sideHitBox", "upHitBox", "downHitBox" }.Select(b => World.Get<BoxCollider2D>(enemy, b)).ToArray();
-        for (int i = 0; i < 120 && !boxes.Any(b => b.enabled); i++) World.Run(1);
-        Assert.Contains(boxes, b => b.enabled);
+        World.RunUntil(() => boxes.Any(b => b.enabled), 120);
         DashAttack(enemy, matching: true);
-        for (int i = 0; i < 8 && World.Get<float>(enemy, "health") == 2; i++) World.Run(1);
+        World.RunUntil(() => World.Get<float>(enemy, "health") != 2, 8);
         Assert.Equal(1f, World.Get<float>(enemy, "health"));
         Assert.All(boxes, b => Assert.False(b.enabled));
     }

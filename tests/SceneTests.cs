@@ -52,15 +52,21 @@ public class SceneTests
     public void CutsceneEndOrReturnLoadsGame()
     {
         World.Load("OpenCutscene");
-        World.Run(170);
-        Assert.Equal("OpenCutscene", Host.Scene);
-        World.Run(20);
-        Assert.Equal("Game", Host.Scene);
+        LeavesAfterTheVideoOrOnReturn("OpenCutscene", 170, "Game");
+    }
 
-        World.Load("OpenCutscene");
+    // Still in the scene after the given frames, in the next one 20 frames later; Return leaves at once.
+    static void LeavesAfterTheVideoOrOnReturn(string scene, int frames, string next)
+    {
+        World.Run(frames);
+        Assert.Equal(scene, Host.Scene);
+        World.Run(20);
+        Assert.Equal(next, Host.Scene);
+
+        World.Load(scene);
         World.Run(2);
         World.Run(1, "Return");
-        Assert.Equal("Game", Host.Scene);
+        Assert.Equal(next, Host.Scene);
     }
 
     [Fact]
@@ -140,15 +146,7 @@ public class SceneTests
         World.Load("End");
         World.Run(1);
         Assert.Equal(World.Find("Setup").transform.position, World.Find("EndBackground").transform.position);
-        World.Run(180 + 230);
-        Assert.Equal("End", Host.Scene);
-        World.Run(20);
-        Assert.Equal("MainMenu", Host.Scene);
-
-        World.Load("End");
-        World.Run(1);
-        World.Run(1, "Return");
-        Assert.Equal("MainMenu", Host.Scene);
+        LeavesAfterTheVideoOrOnReturn("End", 180 + 230, "MainMenu");
     }
 
     [Fact]

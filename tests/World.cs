@@ -27,6 +27,15 @@ static class World
         for (int i = 0; i < frames; i++) Host.Frame(keys);
     }
 
+    /// <summary>Runs frames until done holds, at most the given number; returns how many ran.</summary>
+    public static int RunUntil(Func<bool> done, int most)
+    {
+        int frames = 0;
+        for (; !done() && frames < most; frames++) Run(1);
+        Assert.True(done(), "still waiting after " + most + " frames");
+        return frames;
+    }
+
     public static void Send(string uiEvent) => Host.Frame(new string[0], () => Scenes.Send(new[] { uiEvent }));
 
     public static GameObject Find(string name) => Host.live.FirstOrDefault(g => g.name == name);
