@@ -20,6 +20,7 @@ public class AudioManager : MonoBehaviour
         if (instance != null)
         {
             Destroy(gameObject);
+            return;
         }
         else
         {

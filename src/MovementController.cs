@@ -184,8 +184,9 @@ public class MovementController : MonoBehaviour
 
     private void LateUpdate() 
     {
-        // Keeps SetAnimations from overriding the death animation that RemoveHealth starts.
-        if(dying)
+        // Keeps SetAnimations from overriding the hit animation that KnockBack plays and the death
+        // animation that RemoveHealth starts.
+        if(dying || isHit)
             return;
             
         SetAnimations();
@@ -916,6 +917,26 @@ public class MovementController : MonoBehaviour
     {
         rb.velocity = new Vector2(0,0);
         animator.Play("LokiHit");
+        // The hit stopped any dash or dash attack before its own ending ran, so it ends here: the
+        // player will idle in the dash direction.
+        if(dashSide || dashAttackSide)
+        {
+            idleSide = true;
+        }
+        else if(dashUp || dashAttackUp)
+        {
+            idleUp = true;
+        }
+        else if(dashDown || dashAttackDown)
+        {
+            idleDown = true;
+        }
+        dashSide = false;
+        dashUp = false;
+        dashDown = false;
+        dashAttackSide = false;
+        dashAttackUp = false;
+        dashAttackDown = false;
         if(health == 2)
         {
             // Invincibility is only given on the first hit; the second hit starts the death

@@ -114,9 +114,9 @@ public class finalLevelManager : MonoBehaviour
 
         if (halfASecond <= 0)
         {
-            // The float range with an int cast gives indexes 0 up to AmountUnlockedOdinAttacks -
-            // 1; it must not exceed OdinAttacks.Length.
-            int whatAttack = (int)Random.Range(0, AmountUnlockedOdinAttacks);
+            // The int range leaves out its upper end, so indexes run 0 up to
+            // AmountUnlockedOdinAttacks - 1; it must not exceed OdinAttacks.Length.
+            int whatAttack = Random.Range(0, (int)AmountUnlockedOdinAttacks);
             Instantiate(OdinAttacks[whatAttack]);
             attacks = attacks - 1;
             halfASecond = halfASecondSave;

@@ -82,6 +82,8 @@ public class levelManager : MonoBehaviour
         if (enemyCount <= 0 && playerTransform.position.x >= nextLevelPlacement.position.x)
         {
             StartCoroutine(createLevel(nextLevel));
+            // The next room has placed the player; this room must not clamp it to its own bounds.
+            return;
         }
         else if (movementController.health <= 0)
         {
@@ -90,7 +92,7 @@ public class levelManager : MonoBehaviour
 
         if (odinAttackFrequency <= 0)
         {
-            int whatAttack = (int)Random.Range(0,AmountUnlockedOdinAttacks);
+            int whatAttack = Random.Range(0,(int)AmountUnlockedOdinAttacks);
             // The boss art fades in on the UI each time a random attack is spawned.
             odinArtManager.StartFadeIn();
             Instantiate(OdinAttacks[whatAttack]);

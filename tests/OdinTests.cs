@@ -88,10 +88,12 @@ public class OdinTests
         int frames = World.RunUntil(() => all.Any(c => c.enabled), blast + 10);
         Assert.InRange(frames, blast - 3, blast + 3);
         var hit = all.First(c => c.enabled);
+        World.Run(1, "DashAttack");
         World.Player.transform.position = hit.transform.position;
         var live = new HashSet<Collider2D>(all.Where(c => c.enabled));
         World.Run(30);
         Assert.Equal(1, World.Movement.health);
+        Assert.Equal("IdleSide", World.Player.GetComponent<Animator>().state);
         Assert.NotEqual(hit.transform.position, World.Player.transform.position);
 
         World.RunUntil(() => { live.UnionWith(all.Where(c => c.enabled)); return attack == null; }, 900);

@@ -175,15 +175,20 @@ public class PlayerTests
         StartRoom();
         var room = GameObject.FindGameObjectWithTag("Level");
         var enemy = Enemies[0];
-        Place(enemy, At.x + 0.8f, At.y);
-        World.Run(1);
-        Assert.True(AudioManager.instance.IsPlaying("LokiHit"));
-        World.Run(20);
+        Place(enemy, At.x + 2f, At.y);
+        World.Run(1, "Dash");
+        World.RunUntil(() => AudioManager.instance.IsPlaying("LokiHit"), 6);
+        World.Run(10);
+        Assert.Equal("LokiHit", Animation);
+        World.Run(10);
         Assert.True(At.x < -8);
         Assert.Equal(1, World.Movement.health);
         Assert.Equal(("HeartFull", "HeartEmpty"), (Heart("HeartOne"), Heart("HeartTwo")));
         Assert.False(World.Movement.hitbox.enabled);
-        World.Run(60);
+        World.Run(1, "DownArrow", "Dash");
+        World.Run(14);
+        Assert.Equal("IdleDown", Animation);
+        World.Run(45);
         Assert.True(World.Movement.hitbox.enabled);
 
         Place(enemy, At.x + 0.8f, At.y);
