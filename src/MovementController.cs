@@ -992,8 +992,8 @@ public class MovementController : MonoBehaviour
     /// </summary>
     private IEnumerator FreezeFrame()
     {
-        ShakeCamera stuff = ((CinemachineVirtualCamera)brain.ActiveVirtualCamera).GetComponent<ShakeCamera>();
-        StartCoroutine(stuff.GenerateShake(2, 0.2f));
+        ShakeCamera shaker = ((CinemachineVirtualCamera)brain.ActiveVirtualCamera).GetComponent<ShakeCamera>();
+        StartCoroutine(shaker.GenerateShake(2, 0.2f));
         Time.timeScale = 0;
         yield return null;
         yield return null;
